@@ -1,0 +1,9 @@
+namespace JallaRel.Xvcc.WpfUI {
+    
+    
+    /// <summary>
+    /// App
+    /// </summary>
+    public partial class App : System.Windows.Application {
+    }
+}

@@ -1,0 +1,13 @@
+namespace JallaRel.Xvcc.WpfUI {
+    
+    
+    /// <summary>
+    /// BlendWindow
+    /// </summary>
+    public partial class BlendWindow : System.Windows.Window {
+        
+        public BlendWindow() {
+            this.InitializeComponent();
+        }
+    }
+}

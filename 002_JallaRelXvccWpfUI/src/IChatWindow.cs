@@ -1,0 +1,11 @@
+using System;
+
+namespace JallaRel.Xvcc.WpfUI
+{
+    interface IChatWindow
+    {
+        event EventHandler<LogEventArgs> Log;
+
+        event EventHandler<NewDocumentEventArgs> NewDocumentRequired;
+    }
+}
