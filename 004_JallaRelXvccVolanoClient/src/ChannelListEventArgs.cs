@@ -1,0 +1,14 @@
+using System;
+
+namespace JallaRel.Xvcc.Volano.Client
+{
+    public class ChannelListEventArgs : EventArgs
+    {
+        internal ChannelListEventArgs(string[] channels)
+        {
+            this.Channels = channels;
+        }
+
+        public string[] Channels { get; private set; }
+    }
+}
