@@ -51,7 +51,7 @@ namespace JallaRel.Xvcc.WpfUI
 
         void _channel_Joined(object sender, ChannelEventArgs e)
         {
-            if (e.EventDetails == EventDetails.Other)
+            if (e.EventDetails == EventDetails.OtherUser)
             {
                 AppendToRtf("User joined: " + e.User.Nick);
             }
@@ -68,11 +68,11 @@ namespace JallaRel.Xvcc.WpfUI
 
         void _channel_Parted(object sender, PartEventArgs e)
         {
-            if (e.EventDetails == EventDetails.Other)
+            if (e.EventDetails == EventDetails.OtherUser)
             {
                 AppendToRtf("User left: " + e.User.Nick);
             }
-            else if (e.EventDetails == EventDetails.Myself)
+            else if (e.EventDetails == EventDetails.Self)
             {
                 AppendToRtf("I left the channel. Idle kick?");
             }
@@ -81,6 +81,7 @@ namespace JallaRel.Xvcc.WpfUI
         void _channel_Query(object sender, QueryEventArgs e)
         {
             this.OnLog(new LogEventArgs(string.Format("Query received from '{0}'", e.OtherUser)));
+            this.OnNewDocumentRequired(new NewDocumentEventArgs(new QueryWindow(e.Query)));
         }
 
         void _channel_UserListReceived(object sender, UserListEventArgs e)
