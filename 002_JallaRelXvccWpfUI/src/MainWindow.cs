@@ -45,6 +45,11 @@ namespace JallaRel.Xvcc.WpfUI
             AddDocument(serverWindow);
         }
 
+        private void testWindowButton_Click(object sender, RoutedEventArgs e)
+        {
+            new TestWindow2().Show();
+        }
+
         private void IChatWindow_Log(object sender, LogEventArgs e)
         {
             logRichTextbox.AppendText("[" + DateTime.Now.ToLongTimeString() + "] " + e.Message + Environment.NewLine);

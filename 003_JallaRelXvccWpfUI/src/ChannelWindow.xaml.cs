@@ -97,6 +97,7 @@ namespace JallaRel.Xvcc.WpfUI
         void _channel_Query(object sender, QueryEventArgs e)
         {
             this.OnLog(new LogEventArgs(string.Format("Query received from '{0}'", e.OtherUser)));            
+            this.OnNewDocumentRequired(new NewDocumentEventArgs(new QueryWindow(e.Query)));
         }
 
         void _channel_UserListReceived(object sender, UserListEventArgs e)

@@ -47,6 +47,11 @@ namespace JallaRel.Xvcc.WpfUI
             this.AddDocument(serverWindow);            
         }
 
+        private void testWindowButton_Click(object sender, RoutedEventArgs e)
+        {
+            new TestWindow2().Show();
+        }
+
         private void IChatWindow_Log(object sender, LogEventArgs e)
         {
             this.logRichTextbox.AppendText(string.Format("[{0}] {1}{2}", DateTime.Now.ToLongTimeString(), e.Message, Environment.NewLine));

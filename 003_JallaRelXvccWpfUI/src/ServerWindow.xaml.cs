@@ -28,7 +28,7 @@ namespace JallaRel.Xvcc.WpfUI
 
             ConnectionArgs ca = new ConnectionArgs();
             
-            IPEndPoint serverEP = new IPEndPoint(Dns.GetHostAddresses("chat.chat4free.de")[0], 8002);
+            IPEndPoint serverEP = new IPEndPoint(Dns.GetHostAddresses(Properties.Settings.Default.ServerHost)[0], Properties.Settings.Default.ServerPort);
             ca = new ConnectionArgs(serverEP);
             ca.AppletVersion = "2.6.2.1";
             ca.AppletUrl = "http://www.chat4free.de/chateingang.html";
