@@ -130,7 +130,7 @@ namespace VolanoChatServer
                 }
                 foreach (Member member in members)
                 {
-                    member.Stream.WritePacket(EnterRoom, Indication, profile, room, name, "", "false", "false");
+                    Tell(member, EnterRoom, profile, room, name, "", "false", "false");
                 }
                 members.Add(new Member { Name = name, Profile = profile, Stream = stream });
                 stream.WritePacket(EnterRoom, Confirm, profile, room, name, Okay, 1, members.Count, Entries(members));
@@ -149,7 +149,7 @@ namespace VolanoChatServer
                 Member sender = this.Find(room, m => m.Stream == stream);
                 foreach (Member member in this.Members(room).Where(m => sender != null && m != sender))
                 {
-                    member.Stream.WritePacket(Chat, Indication, false, roomId, room, sender.Name, text);
+                    Tell(member, Chat, false, roomId, room, sender.Name, text);
                 }
                 stream.WritePacket(Chat, Confirm, false, roomId, room, "", "");
             }
@@ -167,7 +167,7 @@ namespace VolanoChatServer
                 {
                     foreach (Member member in _rooms[room])
                     {
-                        member.Stream.WritePacket(ExitRoom, Indication, room, leaver.Name);
+                        Tell(member, ExitRoom, room, leaver.Name);
                     }
                 }
             }
@@ -183,9 +183,23 @@ namespace VolanoChatServer
                 if (sender != null && receiver != null)
                 {
                     int privateRoomId = ++_privateRoomId;
-                    receiver.Stream.WritePacket(EnterPrivate, Indication, room, sender.Name, to, privateRoomId, "", sender.Profile);
+                    Tell(receiver, EnterPrivate, room, sender.Name, to, privateRoomId, "", sender.Profile);
                     stream.WritePacket(EnterPrivate, Confirm, room, sender.Name, to, privateRoomId, "", receiver.Profile);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Sends an indication to another member; where its connection has dropped, its own thread removes it.
+        /// </summary>
+        static void Tell(Member member, int id, params object[] fields)
+        {
+            try
+            {
+                member.Stream.WritePacket(id, Indication, fields);
+            }
+            catch (IOException)
+            {
             }
         }
 
