@@ -147,9 +147,12 @@ namespace VolanoChatServer
             lock (_rooms)
             {
                 Member sender = this.Find(room, m => m.Stream == stream);
-                foreach (Member member in this.Members(room).Where(m => sender != null && m != sender))
+                if (sender != null)
                 {
-                    Tell(member, Chat, false, roomId, room, sender.Name, text);
+                    foreach (Member member in _rooms[room].Where(m => m != sender))
+                    {
+                        Tell(member, Chat, false, roomId, room, sender.Name, text);
+                    }
                 }
                 stream.WritePacket(Chat, Confirm, false, roomId, room, "", "");
             }
@@ -163,8 +166,9 @@ namespace VolanoChatServer
             lock (_rooms)
             {
                 Member leaver = this.Find(room, m => m.Stream == stream);
-                if (leaver != null && _rooms[room].Remove(leaver))
+                if (leaver != null)
                 {
+                    _rooms[room].Remove(leaver);
                     foreach (Member member in _rooms[room])
                     {
                         Tell(member, ExitRoom, room, leaver.Name);
