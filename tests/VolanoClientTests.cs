@@ -138,6 +138,9 @@ namespace Xvcc.Tests
             Expect("rooms ö\0\U0001D11E");
             Assert.Equal(new byte[] { 0, 0xD5, 0, 0, 0, 3 }, reader.ReadBytes(6));
 
+            // An ExitRoom indication for a room that no channel was created for is read past.
+            server.Write(new byte[] { 0, 208, 0, 0, 0, 2, 0, 1, (byte)'x', 0, 1, (byte)'y' }, 0, 12);
+
             // An ExitRoom indication that names oneself: one was removed from the room.
             server.Write(new byte[] { 0, 208, 0, 0, 0, 2, 0, 1, (byte)'r', 0, 2, (byte)'m', (byte)'e' }, 0, 13);
             Expect("parted Self");

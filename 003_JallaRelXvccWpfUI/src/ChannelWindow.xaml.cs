@@ -41,10 +41,9 @@ namespace JallaRel.Xvcc.WpfUI
             this.Title = _channel.Name;
 
             _idleTimer = new System.Windows.Threading.DispatcherTimer(
-                GetRandomTimeSpan(),
                 System.Windows.Threading.DispatcherPriority.Normal,
-                new EventHandler(this.myCallback),
                 this.Dispatcher);
+            _idleTimer.Tick += new EventHandler(this.myCallback);
         }
 
         private void myCallback(object sender, EventArgs e)
@@ -109,6 +108,7 @@ namespace JallaRel.Xvcc.WpfUI
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            _idleTimer.Stop();
             _channel.Part();
         }
 
@@ -177,6 +177,11 @@ namespace JallaRel.Xvcc.WpfUI
         {
             _idleTimer.Interval = GetRandomTimeSpan();
             _idleTimer.Start();
+        }
+
+        private void antiIdleTimerCheckBox_Unchecked(object sender, RoutedEventArgs e)
+        {
+            _idleTimer.Stop();
         }
     }
 }

@@ -77,7 +77,7 @@ namespace JallaRel.Xvcc.Volano.Client
 
         internal void OnUserExited(string nick)
         {
-            if (nick == this.Myself.Nick)
+            if (this.Myself != null && nick == this.Myself.Nick)
             {
                 if (this.Parted != null)
                     this.Parted(this, new PartEventArgs(EventDetails.Self, this.Myself));
