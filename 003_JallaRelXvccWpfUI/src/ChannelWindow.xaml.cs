@@ -43,10 +43,10 @@ namespace JallaRel.Xvcc.WpfUI
             _idleTimer = new System.Windows.Threading.DispatcherTimer(
                 System.Windows.Threading.DispatcherPriority.Normal,
                 this.Dispatcher);
-            _idleTimer.Tick += new EventHandler(this.myCallback);
+            _idleTimer.Tick += new EventHandler(this._idleTimer_Tick);
         }
 
-        private void myCallback(object sender, EventArgs e)
+        private void _idleTimer_Tick(object sender, EventArgs e)
         {
             SendMessage(GetRandomMessage());
             _idleTimer.Interval = GetRandomTimeSpan();
@@ -89,7 +89,7 @@ namespace JallaRel.Xvcc.WpfUI
             }
             else if (e.EventDetails == EventDetails.Self)
             {
-                AppendToRtf(string.Format("I left the channel. Idle kick?"));
+                AppendToRtf("I left the channel. Idle kick?");
             }
         }
 

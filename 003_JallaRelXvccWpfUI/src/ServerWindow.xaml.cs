@@ -26,10 +26,8 @@ namespace JallaRel.Xvcc.WpfUI
             _volanoClient.ChannelListReceived += new EventHandler<ChannelListEventArgs>(_volanoClient_ChannelListReceived);
             _volanoClient.UserListReceived += new EventHandler<UserListEventArgs>(_volanoClient_UserListReceived);
 
-            ConnectionArgs ca = new ConnectionArgs();
-            
             IPEndPoint serverEP = new IPEndPoint(Dns.GetHostAddresses(Properties.Settings.Default.ServerHost)[0], Properties.Settings.Default.ServerPort);
-            ca = new ConnectionArgs(serverEP);
+            ConnectionArgs ca = new ConnectionArgs(serverEP);
             ca.AppletVersion = "2.6.2.1";
             ca.AppletUrl = "http://www.chat4free.de/chateingang.html";
             ca.Architecture = "x86";
